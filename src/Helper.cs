@@ -86,7 +86,7 @@ namespace JSON.GTA.Logistics.CDEK
             var path = GetPostAreaExcel();
             if (File.Exists(path))
             {
-                using (var sw = new FileStream(path, FileMode.Open))
+                using (var sw = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workBook = new HSSFWorkbook(sw);
                     for (int k = 0; k < 4; k++)
@@ -113,7 +113,7 @@ namespace JSON.GTA.Logistics.CDEK
         {
             if (File.Exists(GetdataExcel()))
             {
-                using (var sw = new FileStream(GetdataExcel(), FileMode.Open))
+                using (var sw = new FileStream(GetdataExcel(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workBook = new HSSFWorkbook(sw);
                     var sheet = workBook.GetSheetAt(0);
@@ -141,7 +141,7 @@ namespace JSON.GTA.Logistics.CDEK
         {
             if (File.Exists(GetdataExcel()))
             {
-                using (var sw = new FileStream(GetdataExcel(), FileMode.Open))
+                using (var sw = new FileStream(GetdataExcel(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workBook = new HSSFWorkbook(sw);
                     var sheet = workBook.GetSheetAt(0);

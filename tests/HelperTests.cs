@@ -49,7 +49,11 @@ namespace JSON.GTA.Logistics.CDEK.Tests
             }
             try
             {
-                Helper.GetRusCitiesPostcode();
+                // The workbook stays open for writing elsewhere, as in a spreadsheet program.
+                using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                {
+                    Helper.GetRusCitiesPostcode();
+                }
             }
             finally
             {
