@@ -67,7 +67,7 @@ namespace JSON.GTA.Logistics.CDEK
                 var result = new LoginWindow().ShowDialog();
                 return result.GetValueOrDefault() && result.HasValue;
             }
-            return (Boolean)Application.Current.Dispatcher.Invoke(new Func<Boolean>(ShowWindow));
+            return Application.Current.Dispatcher.Invoke(new Func<Boolean>(ShowWindow));
         }
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
