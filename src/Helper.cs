@@ -29,7 +29,6 @@ namespace JSON.GTA.Logistics.CDEK
         {
             return LogisticsClientHelper.Read(LogisticsCompany.YouZheng);
         }
-        private static string dir = string.Empty;
 
         public static readonly string SubmitUrl = "http://gw.edostavka.ru:11443/new_orders.php";
         
@@ -37,13 +36,11 @@ namespace JSON.GTA.Logistics.CDEK
 
         public static string GetdataExcel()
         {
-            dir = GetDirectoryName();
-            return Path.Combine(dir, "City_RUS.xls");
+            return Path.Combine(GetDirectoryName(), "City_RUS.xls");
         }
         public static string GetPostAreaExcel()
         {
-            dir = GetDirectoryName();
-            return Path.Combine(dir, "Post_Area.xls");
+            return Path.Combine(GetDirectoryName(), "Post_Area.xls");
         }
         private static string GetDirectoryName()
         {
